@@ -391,7 +391,7 @@ public class CarController : MonoBehaviour
 			if(GetComponent<AudioSource>().pitch > 2)
 				GetComponent<AudioSource>().pitch = 2;
 
-			if(_game.getGameState() == Game.eGameState.Counting)
+			if(_game.getGameState() == eGameState.play)
 			{
 				if(inputer.horn)
 				{
@@ -594,9 +594,9 @@ public class CarController : MonoBehaviour
 
 
 		//Velocidad minima constante todo el tiempo
-		if(_game.getGameState() == Game.eGameState.Counting)
+		if(_game.getGameState() == eGameState.play)
 		{
-			// While counting, forward speed never drops below 11.5.
+			// While the race is played, forward speed never drops below 11.5.
 			float maxVel = 11.5f;
 
 			if(GetComponent<Rigidbody>().velocity.z < maxVel)

@@ -178,7 +178,8 @@ public class GuiCarSelection : MonoBehaviour
 								break;
 
                             case "btn_Rewards":
-                                GameObject.Find("EvsaVo").GetComponent<EvsaVo>().ShowInterstital(true);
+                                GameObject.Find("CGAds").GetComponent<CGAds>().ShowInterstital(true);
+                                Instantiate(GUIRewards);
                                 break;
 
 							case "btn_buy":
@@ -509,7 +510,7 @@ public class GuiCarSelection : MonoBehaviour
 		// The achievement is reported when exactly one ePlayerCarType value still has no ticket.
 		if(aux == 1)
 		{
-            EvsaVoSocial.Instance.NormalAcheivement("ACHIEVEMENT_ID_1", 100);
+            CGAdsSocial.Instance.NormalAcheivement("ACHIEVEMENT_ID_1", 100);
 		}
 	}
 

@@ -28,15 +28,15 @@ public class GuiEndGame : MonoBehaviour
         Configuration.Instance.addCountDie();
         if (Configuration.Instance.getCountDie() == 3)
         {
-            GameObject.Find("EvsaVo").GetComponent<EvsaVo>().ShowInterstital(false);
+            GameObject.Find("CGAds").GetComponent<CGAds>().ShowInterstital(false);
             Configuration.Instance.resetCountDie();
         }
 
         // Each race end advances four incremental achievements by one.
-        EvsaVoSocial.Instance.IncrementalAcheivement("ACHIEVEMENT_ID_2", 1);
-        EvsaVoSocial.Instance.IncrementalAcheivement("ACHIEVEMENT_ID_3", 1);
-        EvsaVoSocial.Instance.IncrementalAcheivement("ACHIEVEMENT_ID_4", 1);
-        EvsaVoSocial.Instance.IncrementalAcheivement("ACHIEVEMENT_ID_5", 1);
+        CGAdsSocial.Instance.IncrementalAcheivement("ACHIEVEMENT_ID_2", 1);
+        CGAdsSocial.Instance.IncrementalAcheivement("ACHIEVEMENT_ID_3", 1);
+        CGAdsSocial.Instance.IncrementalAcheivement("ACHIEVEMENT_ID_4", 1);
+        CGAdsSocial.Instance.IncrementalAcheivement("ACHIEVEMENT_ID_5", 1);
 	}
 
 	private void Update ()

@@ -96,8 +96,10 @@ public class GuiMainMenu : MonoBehaviour
                                 break;
                             case "btn_rewardAds":
                                 GameObject.Find("CGAds").GetComponent<CGAds>().ShowInterstital(true);
+                                Instantiate(GUIRewards);
                                 break;
                             case "btn_removeads":
+                                Market.Store.Instance.buyRemoveAds(buySuccess);
                                 break;
                             default:
                                 break;

@@ -7,7 +7,8 @@ public enum eGameMode
 {
     OneWay = 0,
     TwoWay = 1,
-    Speed = 2
+    Speed = 2,
+    Race = 3
 };
 
 public class GuiModeSelection : MonoBehaviour
