@@ -27,8 +27,7 @@ public enum eGameState
     begin = 0,
     play = 1,
     pause = 2,
-    end = 3,
-    running = 4
+    end = 3
 };
 
 public enum eRoadType

@@ -402,10 +402,10 @@ public class Game : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Sets the timer to CheckpointTime rather than adding to it, capped at InitialTime.
+	/// Adds CheckpointTime to the timer, capped at InitialTime.
 	/// </summary>
 	public void addTime() {
-		_timer = CheckpointTime;
+		_timer += CheckpointTime;
 		if ( _timer > InitialTime ) {
 			_timer = InitialTime;
 		}

@@ -24,7 +24,7 @@ public class GameState
 			}
 			else
 			{
-				if (pState == eGameState.running || pState == eGameState.end)
+				if (pState == eGameState.play || pState == eGameState.end)
 				{
 					Time.timeScale = 1f;
 				}

@@ -168,7 +168,7 @@ public class GuiCarSelection : MonoBehaviour
 
 							case "btn_play":
                                 Configuration.Instance.setPlayerCarType(_selectedCarType);
-                                Application.LoadLevel("4_ModeSelection");
+                                Application.LoadLevel("SceneModeSelection");
 								break;
 
 							case "btn_Patente":

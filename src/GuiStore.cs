@@ -126,7 +126,7 @@ public class GuiStore : MonoBehaviour
                             Market.Store.Instance.restoreTransactions();
                             break;
 						case "btn_back":
-                            Application.LoadLevel("SceneCarSelection");
+                            Application.LoadLevel("3_CarSelection");
                             break;
                         
                     }

@@ -34,7 +34,7 @@ public class GuiUnlockAll : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-
+        leerTouch();
     }
 
     //****************************
@@ -89,6 +89,7 @@ public class GuiUnlockAll : MonoBehaviour {
                             break;
                         case "btn_unlock_yes":
                         	Debug.Log(" unlock");
+                            clickUnlockAll(true);
                             break;
                     }
                 }

@@ -251,12 +251,12 @@ public class HUD : MonoBehaviour {
 		TouchHorn = false;
 		
 		// Accelerometer runs after actualizarEjes so its tilt value is the ejeX sent to the car.
-		if( _game.getGameState() == eGameState.begin){
+		if( _game.getGameState() == eGameState.play){
 			leerTouch();
 			actualizarEjes();
 			leerAcelerometro();
 		}else{
-			// Outside the begin state the car gets zero axes, so it coasts rather than holding the
+			// Outside the play state the car gets zero axes, so it coasts rather than holding the
 			// last input.
 			ejeX = 0;
 			ejeY = 0;

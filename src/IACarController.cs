@@ -49,6 +49,8 @@ public class IACarController : MonoBehaviour {
 
 	private int _numeroCarril;
 
+	private bool _delanteJugador;
+
 	private bool _nightMode;
 	private bool cambioCarrilAutomatico;
 
@@ -133,6 +135,15 @@ public class IACarController : MonoBehaviour {
 				if (detectSideCars ()) {
 					cambiarCarril ();
 				}
+
+				// An overtake is counted when the player, above the overtake speed, passes a car
+				// that goes its way.
+				float playerZ = _game.getPlayerCar().transform.position.z;
+				if (_forward && _delanteJugador && gameObject.transform.position.z < playerZ
+					&& _game.getPlayerCar().GetComponent<CarController>().speedometer.KPH > _game.getMinVelocityOverTake()) {
+					_game.addOvertake();
+				}
+				_delanteJugador = gameObject.transform.position.z > playerZ;
 			} else {
 				// After a crash the brake and hazard lights stay on and the horn sounds about once
 				// a second.

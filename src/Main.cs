@@ -34,8 +34,8 @@ public class Main : MonoBehaviour {
 	}
 	
 	private void Initialize() {
-		// Starting at 10 means the first Update runs only the final step.
-		state = 10;
+		// The first Update runs the first step.
+		state = 1;
 		
 	}
 	

@@ -86,7 +86,11 @@ public class GuiModeSelection : MonoBehaviour
                             gameMode = eGameMode.TwoWay;
                             break;
                         case "btn_race":
-                           
+                            Anim.setModeAnimation(true);
+                            ImageOneWay.color = Color.white;
+                            ImageTwoWay.color = Color.white;
+
+                            gameMode = eGameMode.Race;
                             break;
                         case "btn_next":
                             // The mode is stored before leaving, so the next scene reads it from
