@@ -219,36 +219,30 @@ namespace Market
         /// </summary>
         public void BuyCoins(string pProductId, int pAmount, Action<ITransaction> pSuccess)
         {
-            Transaction transaction = new Transaction();
-            transaction.Success += pSuccess;
-            if (Billing.Purchase(pProductId))
-            {
-                _coins.Stock += pAmount;
-                _removeAds.bought = true;
-                Save();
-                transaction.succeed();
-            }
+            buy(pProductId, pSuccess, () => { _coins.Stock += pAmount; _removeAds.bought = true; });
         }
 
         public void buyRemoveAds(Action<ITransaction> pSuccess)
         {
-            Transaction transaction = new Transaction();
-            transaction.Success += pSuccess;
-            if (Billing.Purchase("removeads"))
-            {
-                _removeAds.bought = true;
-                Save();
-                transaction.succeed();
-            }
+            buy("removeads", pSuccess, () => _removeAds.bought = true);
         }
 
         public void BuyUnlockAll(Action<ITransaction> pSuccess)
         {
+            buy("unlockall", pSuccess, unlockAll);
+        }
+
+        /// <summary>
+        /// Asks billing for the product; only once it is paid is the product granted, saved, and the
+        /// transaction's Success raised.
+        /// </summary>
+        private void buy(string pProductId, Action<ITransaction> pSuccess, Action pGrant)
+        {
             Transaction transaction = new Transaction();
             transaction.Success += pSuccess;
-            if (Billing.Purchase("unlockall"))
+            if (Billing.Purchase(pProductId))
             {
-                unlockAll();
+                pGrant();
                 Save();
                 transaction.succeed();
             }
