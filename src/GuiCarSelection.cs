@@ -329,6 +329,7 @@ public class GuiCarSelection : MonoBehaviour
 			}
 			else if (touch.phase == TouchPhase.Began)
 			{
+				_lastX = position.x;
 				OnPointerDown(position);
 			}
 			else if (touch.phase == TouchPhase.Moved)
