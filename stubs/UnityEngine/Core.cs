@@ -80,12 +80,6 @@ namespace UnityEngine
                 if (c is T t) return t;
             return default(T);
         }
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
         public Component GetComponent(string type)
         {
             foreach (Component c in components)
@@ -144,7 +138,6 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
     }
 
@@ -201,7 +194,6 @@ namespace UnityEngine
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 
         /// <summary>Setting the parent keeps the world position, rotation and scale.</summary>
         public Transform parent

@@ -126,8 +126,7 @@ namespace UnityEngine
         public float pitch = 1f;
         public float maxDistance = 500f;
         public bool ignoreListenerVolume;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip != null; }
+        public void Play() { }
         public void PlayOneShot(AudioClip clip) { }
     }
 
