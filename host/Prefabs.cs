@@ -97,7 +97,7 @@ namespace Host
             car.AddComponent<AudioListener>();
 
             GameObject body = Obj("PlayerCarBody", car, 0, 0.4f, 0);
-            body.AddComponent<MeshRenderer>().sharedMaterials = new[] { Engine.NewMaterial("Body"), Engine.NewMaterial("CarPaint") };
+            body.AddComponent<MeshRenderer>().sharedMaterials = new[] { Engine.NewMaterial("Body") };
             Set(cc, "_carType", type);
             Set(cc, "_body", body);
             Set(cc, "_playerCarBody", body.transform);

@@ -75,9 +75,11 @@ public class CameraController : MonoBehaviour
         else
 		{
 			position = new Vector3(this._playerCar.position.x, this.Camaras[(int)this._camaraActual].Altura, z);
-            // Follow mode overrides the preset pitch and rolls with the car body. The quaternion's
-            // z component is used as if it were an angle.
-            base.transform.rotation = Quaternion.Euler(new Vector3(0, 0, -carBody.transform.rotation.z));
+            // Follow mode keeps the preset pitch and rolls against the car body's roll angle.
+            if (carBody != null)
+            {
+                base.transform.rotation = Quaternion.Euler(new Vector3(this.Camaras[(int)this._camaraActual].Inclinacion, 0, -carBody.transform.eulerAngles.z));
+            }
         }
 
 		if (this._collisionTime > 0f)
@@ -86,7 +88,7 @@ public class CameraController : MonoBehaviour
 		}
 
 		// The shake alternates sides in 0.025 s bands across the 0.1 s set by setCollision: right,
-		// left, right, then right again, because the fourth test repeats 0.025.
+		// left, right, left.
 		if (this._collisionTime > 0.075f)
 		{
 			position.x += desplazamientoX;
@@ -105,7 +107,7 @@ public class CameraController : MonoBehaviour
 				}
 				else
 				{
-					if (this._collisionTime > 0.025f)
+					if (this._collisionTime > 0f)
 					{
 						position.x -= desplazamientoX;
 					}

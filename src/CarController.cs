@@ -953,7 +953,7 @@ public class CarController : MonoBehaviour
             {
                 // Renderer.materials returns per-renderer copies, whose names carry the "
                 // (Instance)" suffix.
-                if (childrenMaterial.name == "CarPaint (Instance)")
+                if (childrenMaterial.name == "Body (Instance)")
                 {
                     childrenMaterial.color = tmpColor;
                 }

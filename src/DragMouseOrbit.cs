@@ -29,13 +29,12 @@ public class DragMouseOrbit : MonoBehaviour
             GetComponent<Rigidbody>().freezeRotation = true;
         }
 
+        this.gameObject.transform.position = new Vector3(-0.2000211f, 1.680671f, -7.085715f);
+        this.gameObject.transform.rotation = Quaternion.Euler(new Vector3(13.73f, 0, 0));
+        // The orbit starts from the pose just set.
         Vector3 angles = transform.eulerAngles;
         rotationYAxis = angles.y;
         rotationXAxis = angles.x;
-        // This overwrites the pose read just above, so rotationXAxis and rotationYAxis still hold
-        // the angles from before this reset.
-        this.gameObject.transform.position = new Vector3(-0.2000211f, 1.680671f, -7.085715f);
-        this.gameObject.transform.rotation = Quaternion.Euler(new Vector3(13.73f, 0, 0));
     }
  
     void LateUpdate()

@@ -21,6 +21,7 @@ public class GUIController : MonoBehaviour {
 		case eGameState.end:
 			_guiEndGame = (GameObject)Instantiate( GuiEndGameType, Vector3.zero, new Quaternion(0, 0, 0, 0));
 			Destroy( _guiInGame);
+			Destroy( _guiInGameOptions);
 			break;
 		case eGameState.begin:
 			_guiInGame = (GameObject)Instantiate( GuiInGameType, Vector3.zero, new Quaternion(0, 0, 0, 0));

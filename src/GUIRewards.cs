@@ -16,6 +16,10 @@ public class GUIRewards : MonoBehaviour
 
     private void darRewards()
     {
+        // Destroy waits for the frame's end, so a second accept in the same frame grants nothing.
+        if (!enabled)
+            return;
+        enabled = false;
         Market.Store.Instance.Give(Market.Store.Instance.FindCoin(), Mathf.Floor(1500.0f));
 		// Saved immediately so the grant persists across scene changes.
 		Market.Store.Instance.Save();
@@ -24,7 +28,7 @@ public class GUIRewards : MonoBehaviour
         if(GameObject.Find("GuiCarSelection"))
             GameObject.Find("GuiCarSelection").GetComponent<GuiCarSelection>().refreshLabelMoney();
         
-        // Destroying the popup stops its Update, so each popup grants coins once.
+        // Destroying the popup stops its Update.
         Destroy(gameObject);
     }
 

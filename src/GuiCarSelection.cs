@@ -123,8 +123,7 @@ public class GuiCarSelection : MonoBehaviour
 				Ray ray = cam.ScreenPointToRay(position);
 				RaycastHit hit = new RaycastHit();	
 			
-				// The release ray reaches 30 units and uses Layer, but the press ray reaches 10
-				// units with no mask.
+				// The release ray reaches 30 units and the press ray 10; both use Layer.
 				if(Physics.Raycast(ray, out hit, 30.0f, Layer))
 				{
 					GameObject button = hit.transform.gameObject;
@@ -298,8 +297,7 @@ public class GuiCarSelection : MonoBehaviour
 				Ray ray = cam.ScreenPointToRay(position);
 				RaycastHit hit = new RaycastHit();
 			
-				// No layer mask is used here, so any collider hit becomes firstButton.
-				if(Physics.Raycast(ray, out hit, 10.0f))
+				if(Physics.Raycast(ray, out hit, 10.0f, Layer))
 				{
 					firstButton = hit.transform.gameObject;
 				}

@@ -99,7 +99,7 @@ public class GuiEndGame : MonoBehaviour
 				UnityEngine.Ray ray = cam.ScreenPointToRay(position);
 				UnityEngine.RaycastHit hit = new UnityEngine.RaycastHit();
 
-				if(Physics.Raycast(ray, out hit, 10.0f))
+				if(Physics.Raycast(ray, out hit, 10.0f, Layer))
 				{
 					firstButton = hit.transform.gameObject;
 				}

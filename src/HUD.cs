@@ -253,7 +253,7 @@ public class HUD : MonoBehaviour {
 		// Accelerometer runs after actualizarEjes so its tilt value is the ejeX sent to the car.
 		if( _game.getGameState() == eGameState.play){
 			leerTouch();
-			actualizarEjes();
+			leerEjes();
 			leerAcelerometro();
 		}else{
 			// Outside the play state the car gets zero axes, so it coasts rather than holding the

@@ -96,6 +96,10 @@ public class ModeSelectionAnimation : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other) {
 
+		// A swapped point 6 to 8 counts on from its own 3 to 5.
+		if (controlInitial >= 6) {
+			controlInitial -= 3;
+		}
 		controlInitial++;
 		if (controlInitial >= 6) {
 			controlInitial = 0;

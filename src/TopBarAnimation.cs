@@ -212,12 +212,10 @@ public class TopBarAnimation : MonoBehaviour {
     {
         if (hideInfoBar)
         {
-            // The top bar is hidden here only when the paint panel is open; with the paint panel
-            // closed, the top bar keeps its state.
-            if (hideRgbPaint == false)
+            // An open top bar closes first, with the colour panels reached from it.
+            if (hideBar == false)
             {
-                animTopBar.Play("TopBarHide");
-                hideBar = true;
+                showTopBar();
             }
             
             animInfoBar.Play("InfoBarShow");

@@ -182,6 +182,12 @@ public class GameRulesTests
         Game game = H.Race();
         Transform cam = GameObject.Find("Main Camera").transform;
         Assert.Equal(2.5f, cam.position.y, 3);
+        Engine.Acceleration = new Vector3(0.5f, 0, 0);
+        Commands.Wait(20);
+        float bodyRoll = GameObject.Find("PlayerCarBody").transform.eulerAngles.z;
+        Assert.InRange(bodyRoll, 2f, 90f);
+        Assert.Equal(8f, cam.eulerAngles.x, 1);
+        Assert.Equal(360f - bodyRoll, cam.eulerAngles.z, 0.5);
         Assert.True(Commands.Tap("btn_camara"));
         Assert.Equal(0, PlayerPrefs.GetInt("Camara"));
         Commands.Wait(1);
