@@ -3,8 +3,8 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test per job of the plan, driven through the host's commands as a player would.</summary>
-public class JobTests
+/// <summary>One test for each part of the game, driven through the host's commands as a player would.</summary>
+public class PlayTests
 {
     [Theory]
     [InlineData(false, "MainCoRutine")]
