@@ -33,7 +33,7 @@ public class CarController : MonoBehaviour
 		{
 			// Needs an object tagged PrefabsList. The mark is parented beside the wheel and placed
 			// radius - 0.2 below its centre.
-			_skidmark = (GameObject)Instantiate( GameObject.FindWithTag("PrefabsList").GetComponent<PrefabsList>().getSkidMark());
+			_skidmark = Instantiate( GameObject.FindWithTag("PrefabsList").GetComponent<PrefabsList>().getSkidMark());
 			_skidmark.transform.parent = transform.parent;
 			_skidmark.transform.position = transform.position - new Vector3(0, collider.radius - 0.2f,0);
 		}
@@ -52,8 +52,8 @@ public class CarController : MonoBehaviour
 		/// Each upgrade level adds 5% to max RPM and force. Example: level 3 turns a serialized max
 		/// of 6000 into 6900.
 		/// </summary>
-		public float maxRPM { get { return _maxRPM * (1 + (0.05f * upgradeLevel)); } } 
-		public float force { get{ return _force * (1 + (0.05f * upgradeLevel));} }
+		public float maxRPM { get { return _maxRPM * (1 + (Common.cCoeficienteUpgrade * upgradeLevel)); } } 
+		public float force { get{ return _force * (1 + (Common.cCoeficienteUpgrade * upgradeLevel));} }
 
 
 		public void upgrade(int pLevel)
@@ -81,11 +81,11 @@ public class CarController : MonoBehaviour
         public float getNextLevel()
         {
             int lvl;
-            if (upgradeLevel == 3)
+            if (upgradeLevel == Common.cMaxUpgrade)
                 lvl = upgradeLevel;
             else
                 lvl = upgradeLevel + 1;
-            return (_maxRPM * (1 + (0.05f * lvl))) * 0.01f;
+            return (_maxRPM * (1 + (Common.cCoeficienteUpgrade * lvl))) * 0.01f;
         }
 
 
@@ -116,12 +116,12 @@ public class CarController : MonoBehaviour
 
         public float getLevel()
         {
-            return breakForce * 1;
+            return breakForce;
         }
 
         public float getOriginalLevel()
         {
-            return _breakForce * 1;
+            return _breakForce;
         }
         public float getMaxLevel()
         {
@@ -131,11 +131,11 @@ public class CarController : MonoBehaviour
         public float getNextLevel()
         {
             int lvl;
-            if (upgradeLevel == 3)
+            if (upgradeLevel == Common.cMaxUpgrade)
                 lvl = upgradeLevel;
             else
                 lvl = upgradeLevel + 1;
-            return (_breakForce + (2.5f * lvl) ) * 1;
+            return _breakForce + (2.5f * lvl);
         }
 		[SerializeField]
 		private float _breakForce;
@@ -158,12 +158,12 @@ public class CarController : MonoBehaviour
 
         public float getLevel()
         {
-            return handlingForce  * 1;
+            return handlingForce;
         }
 
         public float getOriginalLevel()
         {
-            return _handlingForce * 1;
+            return _handlingForce;
         }
         public float getMaxLevel()
         {
@@ -173,11 +173,11 @@ public class CarController : MonoBehaviour
         public float getNextLevel()
         {
             int lvl;
-            if (upgradeLevel == 3)
+            if (upgradeLevel == Common.cMaxUpgrade)
                 lvl = upgradeLevel;
             else
                 lvl = upgradeLevel + 1;
-            return (_handlingForce + (2.5f * lvl)) * 1;
+            return _handlingForce + (2.5f * lvl);
         }
 
 		[SerializeField]
@@ -210,13 +210,13 @@ public class CarController : MonoBehaviour
 		public void CalcSpeed(Vector3 currentPosition, float pVelocity)
 		{
 			// Zeroing x and y makes Distance the forward-only movement since the previous call.
-			currentPosition.x = 0; //normalize
+			currentPosition.x = 0;
 			currentPosition.y = 0;
 			Distance = Vector3.Distance(lastPos, currentPosition);
 			lastPos = currentPosition;
 			// Only the forward (z) velocity is passed in. Example: 40 gives 80 KPH and about 49.7
 			// MPH.
-			KPH = pVelocity * 2;
+			KPH = pVelocity * Common.cCoeficienteVelocidad;
 			MPH = KPH / 1.609344f;
 		}
 	}
@@ -365,9 +365,9 @@ public class CarController : MonoBehaviour
         }
         else
         {
-            engine.upgrade(3);
-            breakSystem.upgrade(3);
-            handling.upgrade(3);
+            engine.upgrade(Common.cMaxUpgrade);
+            breakSystem.upgrade(Common.cMaxUpgrade);
+            handling.upgrade(Common.cMaxUpgrade);
         }
     }
 
@@ -597,10 +597,10 @@ public class CarController : MonoBehaviour
 		if(_game.getGameState() == eGameState.play)
 		{
 			// While the race is played, forward speed never drops below 11.5.
-			float maxVel = 11.5f;
+			float minVel = 11.5f;
 
-			if(GetComponent<Rigidbody>().velocity.z < maxVel)
-				GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x, GetComponent<Rigidbody>().velocity.y,maxVel);
+			if(GetComponent<Rigidbody>().velocity.z < minVel)
+				GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x, GetComponent<Rigidbody>().velocity.y,minVel);
 		}
 
 		//Limitamos los movimientos del carro, tanto fisicos como de rotacion
@@ -807,20 +807,19 @@ public class CarController : MonoBehaviour
 			}
 		}
 
-		//asignamos la rotacion
+		//asignamos el torque
 		wheel.collider.motorTorque = motorTorque;
 
 		RaycastHit hit;
 		Vector3 wheelPosition = wheel.collider.transform.TransformPoint(wheel.collider.center);
-		Vector3 tmpPos = Vector3.zero;
 		// The visual wheel sits on the ground hit, or at full suspension extension when nothing is
 		// hit.
 		if (Physics.Raycast(wheelPosition, -wheel.collider.transform.up , out hit, wheel.collider.suspensionDistance + wheel.collider.radius))
 		{
-			wheel.transform.position = hit.point + (wheel.collider.transform.up * wheel.collider.radius) + tmpPos;
+			wheel.transform.position = hit.point + (wheel.collider.transform.up * wheel.collider.radius);
 		} else
 		{
-			wheel.transform.position = wheelPosition - (wheel.collider.transform.up * wheel.collider.suspensionDistance) + tmpPos;
+			wheel.transform.position = wheelPosition - (wheel.collider.transform.up * wheel.collider.suspensionDistance);
 		}
 
 		// rpm * 6 converts revolutions per minute into degrees per second (360 / 60).
@@ -866,10 +865,10 @@ public class CarController : MonoBehaviour
 	void tocarBocina()
 	{
 		_game.playHornSound();
-		Vector3 dest = gameObject.transform.position;
-		dest.y = 0.5f;
+		Vector3 origin = gameObject.transform.position;
+		origin.y = 0.5f;
 		// A 20-long ray from height 0.5. Every IACar it hits is told darLugar.
-		RaycastHit[] hits = Physics.RaycastAll(dest, Vector3.forward, 20);
+		RaycastHit[] hits = Physics.RaycastAll(origin, Vector3.forward, 20);
 		if(hits.Length > 0)
 		{
 			foreach(RaycastHit hit in hits)
@@ -911,9 +910,9 @@ public class CarController : MonoBehaviour
 
     public void setNextRin()
     {
-        foreach (GameObject game in      GameObject.FindGameObjectsWithTag("PlayerCarRin"))
+        foreach (GameObject rim in      GameObject.FindGameObjectsWithTag("PlayerCarRin"))
         {
-            Destroy(game);
+            Destroy(rim);
         }
         // Wraps to 0 past the last rim; setPrevRin wraps the other way.
         int nextRin = Configuration.Instance.getPlayerCarRin() + 1;
@@ -927,17 +926,17 @@ public class CarController : MonoBehaviour
 
     public void setPrevRin()
     {
-        foreach (GameObject game in GameObject.FindGameObjectsWithTag("PlayerCarRin"))
+        foreach (GameObject rim in GameObject.FindGameObjectsWithTag("PlayerCarRin"))
         {
-            Destroy(game);
+            Destroy(rim);
         }
-        int nextRin = Configuration.Instance.getPlayerCarRin() - 1;
-        if (nextRin < 0)
+        int prevRin = Configuration.Instance.getPlayerCarRin() - 1;
+        if (prevRin < 0)
         {
-            nextRin = rimsPrefabs.Length-1;
+            prevRin = rimsPrefabs.Length-1;
         }
-        Configuration.Instance.setPlayerCarRin(nextRin);
-        crearRims(nextRin);
+        Configuration.Instance.setPlayerCarRin(prevRin);
+        crearRims(prevRin);
     }
 
     public bool setPlayerColor()
@@ -1002,14 +1001,11 @@ public class CarController : MonoBehaviour
     /// </summary>
     float detectForwardCars()
 	{
-		float tmpResult = 0;
-
 		//creamos varios rayos, uno en la mitad mas uno a cado lado
 		BoxCollider tmpCollider = gameObject.GetComponent<Collider>() as BoxCollider;
 		Vector3 tmpOrigin,tmpDirection;
 		tmpOrigin = gameObject.transform.position;
 
-		float tmpDistance = 0;
 		float tmpMagnitudVectorRay = cAnguloMaximoRotacion;
 		tmpDirection = Vector3.forward;
 
@@ -1021,22 +1017,22 @@ public class CarController : MonoBehaviour
 		tmpOrigin.z += tmpCollider.size.z * 0.4f;
 		tmpOrigin.y = 0.5f;
 
-		RaycastHit[] hit = Physics.RaycastAll(tmpOrigin, tmpDirection, tmpMagnitudVectorRay);
-		if(hit.Length > 0)
+		RaycastHit[] hits = Physics.RaycastAll(tmpOrigin, tmpDirection, tmpMagnitudVectorRay);
+		if(hits.Length > 0)
 		{
-			foreach( RaycastHit hito in hit)
+			foreach( RaycastHit hit in hits)
 			{
-				if(hito.collider.gameObject != gameObject)
+				if(hit.collider.gameObject != gameObject)
 				{
-					if( hito.collider.gameObject.tag == "IACar" )
+					if( hit.collider.gameObject.tag == "IACar" )
 					{
-						if(hito.collider.gameObject.transform.position.z > transform.position.z )
-							return tmpDistance = hito.collider.gameObject.transform.position.z - transform.position.z;
+						if(hit.collider.gameObject.transform.position.z > transform.position.z )
+							return hit.collider.gameObject.transform.position.z - transform.position.z;
 					}
 					else
-					if( hito.collider.gameObject.tag == "PlayerCar" )
+					if( hit.collider.gameObject.tag == "PlayerCar" )
 					{
-						return tmpDistance = hito.collider.gameObject.transform.position.z - transform.position.z + 100;
+						return hit.collider.gameObject.transform.position.z - transform.position.z + 100;
 					}
 				}
 			}
@@ -1045,22 +1041,22 @@ public class CarController : MonoBehaviour
 
 		tmpOrigin.x += tmpCollider.size.x * 0.5f;
 
-		hit = Physics.RaycastAll(tmpOrigin, tmpDirection, tmpMagnitudVectorRay);
-		if(hit.Length > 0)
+		hits = Physics.RaycastAll(tmpOrigin, tmpDirection, tmpMagnitudVectorRay);
+		if(hits.Length > 0)
 		{
-			foreach( RaycastHit hito in hit)
+			foreach( RaycastHit hit in hits)
 			{
-				if(hito.collider.gameObject != gameObject)
+				if(hit.collider.gameObject != gameObject)
 				{
-					if( hito.collider.gameObject.tag == "IACar" )
+					if( hit.collider.gameObject.tag == "IACar" )
 					{
-						if(hito.collider.gameObject.transform.position.z > transform.position.z )
-							return tmpDistance = hito.collider.gameObject.transform.position.z - transform.position.z;
+						if(hit.collider.gameObject.transform.position.z > transform.position.z )
+							return hit.collider.gameObject.transform.position.z - transform.position.z;
 					}
 					else
-					if( hito.collider.gameObject.tag == "PlayerCar" )
+					if( hit.collider.gameObject.tag == "PlayerCar" )
 					{
-						return tmpDistance = hito.collider.gameObject.transform.position.z - transform.position.z + 100;
+						return hit.collider.gameObject.transform.position.z - transform.position.z + 100;
 					}
 				}
 			}
@@ -1069,28 +1065,28 @@ public class CarController : MonoBehaviour
 
 		tmpOrigin.x -= tmpCollider.size.x;
 
-		hit = Physics.RaycastAll(tmpOrigin, tmpDirection, tmpMagnitudVectorRay);
-		if(hit.Length > 0)
+		hits = Physics.RaycastAll(tmpOrigin, tmpDirection, tmpMagnitudVectorRay);
+		if(hits.Length > 0)
 		{
-			foreach( RaycastHit hito in hit)
+			foreach( RaycastHit hit in hits)
 			{
-				if(hito.collider.gameObject != gameObject)
+				if(hit.collider.gameObject != gameObject)
 				{
-					if( hito.collider.gameObject.tag == "IACar" )
+					if( hit.collider.gameObject.tag == "IACar" )
 					{
-						if(hito.collider.gameObject.transform.position.z > transform.position.z )
-							return tmpDistance = hito.collider.gameObject.transform.position.z - transform.position.z;
+						if(hit.collider.gameObject.transform.position.z > transform.position.z )
+							return hit.collider.gameObject.transform.position.z - transform.position.z;
 					}
 					else
-					if( hito.collider.gameObject.tag == "PlayerCar" )
+					if( hit.collider.gameObject.tag == "PlayerCar" )
 					{
-						return tmpDistance = hito.collider.gameObject.transform.position.z - transform.position.z + 100;
+						return hit.collider.gameObject.transform.position.z - transform.position.z + 100;
 					}
 				}
 			}
 
 		}
-		return tmpDistance;
+		return 0;
 	}
 
 
@@ -1156,16 +1152,16 @@ public class CarController : MonoBehaviour
 			{
 				// While touching another car, the player is nudged 0.05 per step away from it,
 				// scaled by timeScale.
-				Vector3 otherCarPosition = GetComponent<Rigidbody>().position;
+				Vector3 newPosition = GetComponent<Rigidbody>().position;
 				if(collider.transform.position.x < transform.position.x)
 				{
-					otherCarPosition.x += 0.05f * Time.timeScale;
+					newPosition.x += 0.05f * Time.timeScale;
 				}
 				else
 				{
-					otherCarPosition.x -= 0.05f *Time.timeScale;
+					newPosition.x -= 0.05f *Time.timeScale;
 				}
-				transform.position = otherCarPosition;
+				transform.position = newPosition;
 			}
 
 		}
@@ -1180,17 +1176,17 @@ public class CarController : MonoBehaviour
 
     public void setColorNeonLight(Color color)
     {
-        foreach(GameObject game in neonLights)
+        foreach(GameObject neonLight in neonLights)
         {
-            game.GetComponent<VolumetricLineBehavior>().LineColor = color;
+            neonLight.GetComponent<VolumetricLineBehavior>().LineColor = color;
         }
     }
 
     public void setOffNeonLight(bool val)
     {
-        foreach (GameObject game in neonLights)
+        foreach (GameObject neonLight in neonLights)
         {
-            game.SetActive(val);
+            neonLight.SetActive(val);
         }
     }
 

@@ -176,7 +176,7 @@ public class IACarController : MonoBehaviour {
     public void updateEngineSound(){
         if (Mathf.Abs(transform.position.z - _game.getPlayerCar().transform.position.z) < GetComponent<AudioSource>().maxDistance){
             // Sound plays only for active cars within the source's maxDistance along z.
-            GetComponent<AudioSource>().enabled = true && _isActive ;
+            GetComponent<AudioSource>().enabled = _isActive ;
         }else{
             GetComponent<AudioSource>().enabled = false;
         }
@@ -191,15 +191,14 @@ public class IACarController : MonoBehaviour {
 		// Forward motion is applied fully, sideways motion is capped at 1.5 units per second so
 		// lane changes look gradual.
 		newPos.x = _targetPosX;
-		float anguloDesplazamiento = 1.5f;
-		transform.position = Vector3.MoveTowards (gameObject.transform.position, newPos, anguloDesplazamiento * deltaTime);
+		transform.position = Vector3.MoveTowards (gameObject.transform.position, newPos, 1.5f * deltaTime);
 
 		gameObject.transform.rotation = Quaternion.AngleAxis (_angulo, Vector3.up);
 	}
 
 	/// <summary>
 	/// Returns true when another traffic car ahead in its own direction, or the player car, is
-	/// under its nose or within 30 (forward) or 60 (oncoming) units.
+	/// over its tail or within 30 (forward) or 60 (oncoming) units.
 	/// </summary>
 	private bool detectForwardCars(){
 		BoxCollider box = gameObject.GetComponent<Collider> () as BoxCollider;
@@ -214,7 +213,7 @@ public class IACarController : MonoBehaviour {
 			pos.z += box.size.z * 0.5f;
 		}
 
-		// First pass casts down from above the front end to catch cars already overlapping it.
+		// First pass casts down from above the rear end to catch cars already overlapping it.
 		dir = Vector3.down;
 		float dis = 4;
 		pos.y = 4;

@@ -96,16 +96,15 @@ public class IACarSpawner : MonoBehaviour {
 				if ( h != null && h.Length == 0) {
 					iacarro.transform.position = posicion;
 
-					IACarController state = iacarro.GetComponent<IACarController>();
-					// Activation must come first since it resets state; lane then sets the target
-					// x, and the speed depends on the lane.
-					state.setIsActive(true);
-					state.setNumeroCarril(carril);
-					state.setVelocity();
+					IACarController iaController = iacarro.GetComponent<IACarController>();
+					// The lane sets the target x, and the speed depends on the lane.
+					iaController.setIsActive(true);
+					iaController.setNumeroCarril(carril);
+					iaController.setVelocity();
 					// Only the second and sixth car of each batch keeps switching lanes on its
 					// own.
 					if (i == 1 ||  i == 5) {										
-						state.setCambioCarrilAutomatico ();
+						iaController.setCambioCarrilAutomatico ();
 					}
 				}
 			}				
