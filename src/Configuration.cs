@@ -59,14 +59,14 @@ public class Configuration
         this._countDies = 0;
         this.mTotalDies = 0;
         this._nightMode = false;
-        this._inputMode.turnMode = (eInputMode)PlayerPrefs.GetInt("TurnMode", 0);
-        this._inputMode.accelerateMode = (eInputMode)PlayerPrefs.GetInt("AccelerationMode", 3);
-        this._playerCarType = (ePlayerCarType)PlayerPrefs.GetInt("PlayerCar", 0);
+        this._inputMode.turnMode = (eInputMode)PlayerPrefs.GetInt("TurnMode", (int)eInputMode.turnAccelerometer);
+        this._inputMode.accelerateMode = (eInputMode)PlayerPrefs.GetInt("AccelerationMode", (int)eInputMode.accelerateTouchArea);
+        this._playerCarType = (ePlayerCarType)PlayerPrefs.GetInt("PlayerCar", (int)ePlayerCarType.Car4L);
         // Only a stored 1 counts as enabled; any other number reads as off.
-        this._soundEnabled = ((PlayerPrefs.GetInt("Sound", 1) != 1) ? false : true);
-        this._musicEnabled = ((PlayerPrefs.GetInt("Music", 1) != 1) ? false : true);
-        this._vibrateEnabled = ((PlayerPrefs.GetInt("Vibrate", 1) != 1) ? false : true);
-        this._withNeon = ((PlayerPrefs.GetInt("WithNeon", 1) != 1) ? false : true);
+        this._soundEnabled = PlayerPrefs.GetInt("Sound", 1) == 1;
+        this._musicEnabled = PlayerPrefs.GetInt("Music", 1) == 1;
+        this._vibrateEnabled = PlayerPrefs.GetInt("Vibrate", 1) == 1;
+        this._withNeon = PlayerPrefs.GetInt("WithNeon", 1) == 1;
     }
 
     public sInputMode getInputMode()
@@ -130,15 +130,13 @@ public class Configuration
 
     public Color getPlayerCarColor()
     {
-        Color result = new Color(PlayerPrefs.GetFloat("PlayerCarColorR", 0.5f), PlayerPrefs.GetFloat("PlayerCarColorG", 0.5f), PlayerPrefs.GetFloat("PlayerCarColorB", 0.5f));
-        return result;
+        return new Color(PlayerPrefs.GetFloat("PlayerCarColorR", 0.5f), PlayerPrefs.GetFloat("PlayerCarColorG", 0.5f), PlayerPrefs.GetFloat("PlayerCarColorB", 0.5f));
     }
 
     // RIN
     public int getPlayerCarRin()
     {
-        int rinSelected = PlayerPrefs.GetInt("PlayerSelectRin", 0);
-        return rinSelected;
+        return PlayerPrefs.GetInt("PlayerSelectRin", 0);
     }
     public void setPlayerCarRin(int newRin)
     {
@@ -160,8 +158,7 @@ public class Configuration
     /// </summary>
     public Color getPlayerNeonColor()
     {
-        Color result = new Color(PlayerPrefs.GetFloat("PlayerNeonColorR", 0.0f), PlayerPrefs.GetFloat("PlayerNeonColorG", 0.0f), PlayerPrefs.GetFloat("PlayerNeonColorB", 0.0f));
-        return result;
+        return new Color(PlayerPrefs.GetFloat("PlayerNeonColorR", 0.0f), PlayerPrefs.GetFloat("PlayerNeonColorG", 0.0f), PlayerPrefs.GetFloat("PlayerNeonColorB", 0.0f));
     }
 
     public void setPlayerNeonColor(Color val)
@@ -194,7 +191,7 @@ public class Configuration
     /// </summary>
     public eCamara getCamara()
     {
-        return (eCamara)PlayerPrefs.GetInt("Camara", 1);
+        return (eCamara)PlayerPrefs.GetInt("Camara", (int)eCamara.Camara2);
     }
 
     public void setCamara(eCamara pType)
@@ -262,12 +259,12 @@ public class Configuration
     /// </summary>
     public float getScaleXFactor()
     {
-        float fDesiredWidth = Screen.width;
-        float fDesiredHeight = Screen.height;
+        float fScreenWidth = Screen.width;
+        float fScreenHeight = Screen.height;
 
         float desiredAspect = 0.6f;
 
-        float deviceAspect = fDesiredHeight / fDesiredWidth;
+        float deviceAspect = fScreenHeight / fScreenWidth;
 
         float scaleFactor = (desiredAspect / deviceAspect);
         
@@ -311,7 +308,6 @@ public class Configuration
 
     public bool getShowUnlockGui()
     {
-        bool val = false;
-        return val;
+        return false;
     }
 }

@@ -138,8 +138,8 @@ public class Game : MonoBehaviour {
 		GameObject.Find("IACarSpawner").transform.position = new Vector3(10.0f, 0.0f, 100.0f);
 
 		if ( Configuration.Instance.getNightMode() ) {
-			foreach( GameObject car in GameObject.FindGameObjectsWithTag("CarShadow") ) {
-				GameObject.Destroy(car);
+			foreach( GameObject shadow in GameObject.FindGameObjectsWithTag("CarShadow") ) {
+				GameObject.Destroy(shadow);
 			}
 		}
 	}
@@ -191,12 +191,11 @@ public class Game : MonoBehaviour {
 		}
 		
 		GameObject obj = _PrefabsList.getRandomRoad(eRoadType.RoadField);
-		GameObject road  = 
-			GameObject.Instantiate( obj, new Vector3(0.0f, 0.0f, 0.0f),  new Quaternion( 0.0f, 0.0f, 0.0f, 0.0f)) as GameObject;
+		GameObject.Instantiate( obj, new Vector3(0.0f, 0.0f, 0.0f),  new Quaternion( 0.0f, 0.0f, 0.0f, 0.0f));
 	}
 	
 	/// <summary>
-	/// Called every play frame, after each car update.
+	/// Called every play frame from Update.
 	/// </summary>
 	void UpdateInGamePlayerCarData() {
 		CarController car = _playerCar.GetComponent<CarController>();

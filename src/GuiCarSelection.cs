@@ -173,7 +173,7 @@ public class GuiCarSelection : MonoBehaviour
 							case "btn_Patente":
 								guiState = eGUIState.GUIPatente;
 								setGUIState();
-								changePatenteName();
+								turnCarToPatente();
 								break;
 
                             case "btn_Rewards":
@@ -252,7 +252,7 @@ public class GuiCarSelection : MonoBehaviour
 		}
 	}
 
-	private void changePatenteName()
+	private void turnCarToPatente()
 	{
 		_selectedCar.transform.rotation = Quaternion.Euler(new Vector3(0, 90, 0.0f));
 	}
@@ -404,7 +404,7 @@ public class GuiCarSelection : MonoBehaviour
 
 	private void showPrevCar()
 	{
-		_selectedCarType = (int)_selectedCarType == 0 ? ePlayerCarType.CarMcLaren : _selectedCarType - 1;
+		_selectedCarType = _selectedCarType == ePlayerCarType.Car4L ? ePlayerCarType.CarMcLaren : _selectedCarType - 1;
 		instantiatePlayerCar();
 	}
 
@@ -419,7 +419,7 @@ public class GuiCarSelection : MonoBehaviour
 
 		Market.TicketCar ticketCar = Market.Store.Instance.FindCarTicket(_selectedCarType);
         // A car counts as unlocked once at least one ticket is owned.
-        bool IsUnlocked = ticketCar.Quantity > 0 ? true : false;
+        bool IsUnlocked = ticketCar.Quantity > 0;
 
 		btn_play.SetActive(IsUnlocked);
 		Ob_buy.SetActive(!IsUnlocked);
@@ -451,7 +451,7 @@ public class GuiCarSelection : MonoBehaviour
         string price = string.Empty;
 
         // Level 3 is the cap: the price label is left blank and the button is hidden.
-        if (ticketCarUpgrade.upgradeLevel < 3)
+        if (ticketCarUpgrade.upgradeLevel < Common.cMaxUpgrade)
             price = ticketCarUpgrade.actualPrice.ToString("n0");
 
         switch (pType)
@@ -467,7 +467,7 @@ public class GuiCarSelection : MonoBehaviour
                 break;
         }
 
-        if (ticketCarUpgrade.upgradeLevel >= 3 || ticketCarUpgrade.actualPrice > money)
+        if (ticketCarUpgrade.upgradeLevel >= Common.cMaxUpgrade || ticketCarUpgrade.actualPrice > money)
         {
             switch (pType)
             {
@@ -486,7 +486,7 @@ public class GuiCarSelection : MonoBehaviour
 
 	private void buyCar()
 	{
-		int aux;
+		int carsWithoutTicket;
 
 		Market.TicketCar ticketCar = Market.Store.Instance.FindCarTicket(_selectedCarType);
 
@@ -498,16 +498,16 @@ public class GuiCarSelection : MonoBehaviour
             LabelMoney.text = Market.Store.Instance.FindCoin().Stock.ToString("n0");
 		}
 
-		aux = 0;
+		carsWithoutTicket = 0;
 		foreach (ePlayerCarType item in Enum.GetValues(typeof(ePlayerCarType)))
 		{
 			Market.TicketCar t = Market.Store.Instance.FindCarTicket(item);
 			if(t.Quantity == 0)
-				aux++;
+				carsWithoutTicket++;
 		}
 
 		// The achievement is reported when exactly one ePlayerCarType value still has no ticket.
-		if(aux == 1)
+		if(carsWithoutTicket == 1)
 		{
             CGAdsSocial.Instance.NormalAcheivement("ACHIEVEMENT_ID_1", 100);
 		}
@@ -518,7 +518,7 @@ public class GuiCarSelection : MonoBehaviour
         Market.TicketCarUpgrade ticketCarUpgrade = Market.Store.Instance.FindUpgradeTicket(_selectedCarType, pType);
 
         // The level-3 cap is checked again at purchase time.
-        if (ticketCarUpgrade.upgradeLevel < 3)
+        if (ticketCarUpgrade.upgradeLevel < Common.cMaxUpgrade)
         {
             Market.Store.Instance.buyCarUpgrade(ticketCarUpgrade);
             showCarInfo();
