@@ -44,7 +44,7 @@ public class CameraController : MonoBehaviour
 		this._camaraActual = Configuration.Instance.getCamara();
         // The fixed-x presets sit over half the road width.
         this._posX = GameObject.Find("Game").GetComponent<Game>().AnchoRoad * 0.5f;
-        base.transform.rotation = Quaternion.Euler((float)this.Camaras[(int)this._camaraActual].Inclinacion, 0f, 0f);
+        base.transform.rotation = Quaternion.Euler(this.Camaras[(int)this._camaraActual].Inclinacion, 0f, 0f);
 
         this._collisionTime = 0f;
         // Picks one skybox per scene load; the array must not be empty.
@@ -62,7 +62,7 @@ public class CameraController : MonoBehaviour
             carBody = GameObject.Find("PlayerCarBody");
         }
 
-        base.transform.rotation = Quaternion.Euler((float)this.Camaras[(int)this._camaraActual].Inclinacion, 0f, 0f);
+        base.transform.rotation = Quaternion.Euler(this.Camaras[(int)this._camaraActual].Inclinacion, 0f, 0f);
 
 		// Expects setPlayerCar to have been called before the first Update.
 		float z = this._playerCar.position.z - this.Camaras[(int)this._camaraActual].DesplazamientoZ;
@@ -134,7 +134,7 @@ public class CameraController : MonoBehaviour
         // Shake distance scales with impact force. Example: a force of 200 gives a 0.2 unit
         // offset.
         desplazamientoX = pFuerza * 0.001f;
-        this._collisionTime = 0.1f;
+        this._collisionTime = cColisiontime;
 	}
 
 	public void changeCamera()

@@ -120,8 +120,8 @@ public class DragMouseOrbit : MonoBehaviour
         }
     }
 
-    public void setTarget(Transform _val)
+    public void setTarget(Transform pTarget)
     {
-        this.target = _val;
+        this.target = pTarget;
     }
 }

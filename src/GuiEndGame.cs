@@ -71,10 +71,10 @@ public class GuiEndGame : MonoBehaviour
 						switch(button.name)
 						{
 							case "btn_restart":
-							    _game.GetComponent<Game>().init();
+							    _game.init();
 								break;
                             case "btn_mainmenu":
-                                // Music is stopped before loading car selection.
+                                // Switches back to the menu music before loading car selection.
                                 _game.setMusic(false);
                                 Application.LoadLevel("3_CarSelection");
                                 break;

@@ -15,12 +15,12 @@ public class GuiInGameOptions : MonoBehaviour {
     [SerializeField]
 	    private LayerMask    Layer;
     //buttons
-    [SerializeField]
-        private GameObject   _btn_back;
     /// <summary>
     /// Only shown outside a match; setMainMenuOptions keeps it and the three in-game buttons below
     /// mutually exclusive.
     /// </summary>
+    [SerializeField]
+        private GameObject   _btn_back;
     [SerializeField]
         private GameObject   _btn_mainmenu;
     [SerializeField]
@@ -112,23 +112,23 @@ public class GuiInGameOptions : MonoBehaviour {
     {
         sInputMode aux;
         aux = Configuration.Instance.getInputMode();
-        BtnController c;
-        BtnController c1;
-        BtnController c2;
-        c = _btn_input1.GetComponent<BtnController>();
-        c1 = _btn_input2.GetComponent<BtnController>();
-        c2 = _btn_input3.GetComponent<BtnController>();
+        BtnController btnInput1;
+        BtnController btnInput2;
+        BtnController btnInput3;
+        btnInput1 = _btn_input1.GetComponent<BtnController>();
+        btnInput2 = _btn_input2.GetComponent<BtnController>();
+        btnInput3 = _btn_input3.GetComponent<BtnController>();
 
-        c.changeSprite(false);
-        c1.changeSprite(false);
-        c2.changeSprite(false);
+        btnInput1.changeSprite(false);
+        btnInput2.changeSprite(false);
+        btnInput3.changeSprite(false);
 
         // Each button stands for a fixed pair: 1 is accelerometer turning with a touch-area
         // throttle, 2 is touch buttons for both, 3 is touch-area turning with automatic
         // acceleration.
-        if ((aux.turnMode == eInputMode.turnAccelerometer) && (aux.accelerateMode == eInputMode.accelerateTouchArea)) { c.changeSprite(true); }
-        if ((aux.turnMode == eInputMode.turnTouchButton) && (aux.accelerateMode == eInputMode.accelerateTouchButton)) { c1.changeSprite(true); }
-        if ((aux.turnMode == eInputMode.turnTouchArea) && (aux.accelerateMode == eInputMode.accelerateAutomatic)) { c2.changeSprite(true); }
+        if ((aux.turnMode == eInputMode.turnAccelerometer) && (aux.accelerateMode == eInputMode.accelerateTouchArea)) { btnInput1.changeSprite(true); }
+        if ((aux.turnMode == eInputMode.turnTouchButton) && (aux.accelerateMode == eInputMode.accelerateTouchButton)) { btnInput2.changeSprite(true); }
+        if ((aux.turnMode == eInputMode.turnTouchArea) && (aux.accelerateMode == eInputMode.accelerateAutomatic)) { btnInput3.changeSprite(true); }
 
     }
 
@@ -170,7 +170,7 @@ public class GuiInGameOptions : MonoBehaviour {
         _btn_sound.GetComponent<BtnController>().changeSprite(aux);
         if (aux)
         {
-            // Sound mutes everything through the global AudioListener volume, music included.
+            // Sound mutes through the global AudioListener volume, which the music source ignores.
             AudioListener.volume = 1.0f;
         }
         else

@@ -71,20 +71,20 @@ public class GuiInputSelection : MonoBehaviour {
     {
         sInputMode aux;
         aux = Configuration.Instance.getInputMode();
-        BtnController c;
-        BtnController c1;
-        BtnController c2;
-        c = _btn_input1.GetComponent<BtnController>();
-        c1 = _btn_input2.GetComponent<BtnController>();
-        c2 = _btn_input3.GetComponent<BtnController>();
+        BtnController btnInput1;
+        BtnController btnInput2;
+        BtnController btnInput3;
+        btnInput1 = _btn_input1.GetComponent<BtnController>();
+        btnInput2 = _btn_input2.GetComponent<BtnController>();
+        btnInput3 = _btn_input3.GetComponent<BtnController>();
 
-        c.changeSprite(false);
-        c1.changeSprite(false);
-        c2.changeSprite(false);
+        btnInput1.changeSprite(false);
+        btnInput2.changeSprite(false);
+        btnInput3.changeSprite(false);
 
-        if ((aux.turnMode == eInputMode.turnAccelerometer) && (aux.accelerateMode == eInputMode.accelerateTouchArea)) { c.changeSprite(true); }
-        if ((aux.turnMode == eInputMode.turnTouchButton) && (aux.accelerateMode == eInputMode.accelerateTouchButton)) { c1.changeSprite(true); }
-        if ((aux.turnMode == eInputMode.turnTouchArea) && (aux.accelerateMode == eInputMode.accelerateAutomatic)) { c2.changeSprite(true); }
+        if ((aux.turnMode == eInputMode.turnAccelerometer) && (aux.accelerateMode == eInputMode.accelerateTouchArea)) { btnInput1.changeSprite(true); }
+        if ((aux.turnMode == eInputMode.turnTouchButton) && (aux.accelerateMode == eInputMode.accelerateTouchButton)) { btnInput2.changeSprite(true); }
+        if ((aux.turnMode == eInputMode.turnTouchArea) && (aux.accelerateMode == eInputMode.accelerateAutomatic)) { btnInput3.changeSprite(true); }
     }
 
     //****************************

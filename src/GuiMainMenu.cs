@@ -6,7 +6,7 @@ public class GuiMainMenu : MonoBehaviour
 {
 
     /// <summary>
-    /// Prefab for the options panel; not instantiated in the code shown here.
+    /// Prefab for the options panel; not instantiated in this class.
     /// </summary>
     [SerializeField]
         private GameObject GuiInGameOptionsType;
@@ -24,7 +24,7 @@ public class GuiMainMenu : MonoBehaviour
     /// Object under the finger at touch start. A button acts only if the same object is under it
     /// when the touch ends, so dragging off a button cancels it.
     /// </summary>
-    private GameObject firtButton;
+    private GameObject firstButton;
 
     void Start()
     {
@@ -75,7 +75,7 @@ public class GuiMainMenu : MonoBehaviour
                 {
                     var initialObject = hit.transform.gameObject;
 
-                    if (firtButton == initialObject)
+                    if (firstButton == initialObject)
                     {
                         switch (initialObject.name)
                         {
@@ -123,7 +123,7 @@ public class GuiMainMenu : MonoBehaviour
                 // object in place.
                 if (Physics.Raycast(ray, out hit, 10.0f))
                 {
-                    firtButton = hit.transform.gameObject;
+                    firstButton = hit.transform.gameObject;
                 }
             }
         }
@@ -147,7 +147,7 @@ public class GuiMainMenu : MonoBehaviour
             screenPos.x = touchObject.position.x;
             screenPos.y = touchObject.position.y;
             // Ended is checked before Began, so a tap that begins and ends in one frame only runs
-            // the release and compares against the previous firtButton.
+            // the release and compares against the previous firstButton.
             if (touchObject.phase == TouchPhase.Ended)
             {
                 OnPointerUp(screenPos);

@@ -26,11 +26,9 @@ public class GuiStore : MonoBehaviour
         this.transform.localScale = new Vector3(Configuration.Instance.getScaleXFactor(), Configuration.Instance.getScaleYFactor(), 1);
 
         // Each purchase button is hidden once its ticket is bought.
-        Market.Ticket t = Market.Store.Instance.FindTicket("removeads");
-        _btn_removeads.SetActive(!t.IsBought());
+        _btn_removeads.SetActive(!Market.Store.Instance.FindTicket("removeads").IsBought());
 
-        Market.Ticket unlockall = Market.Store.Instance.FindTicket("unlockall");
-        _btn_unlockall.SetActive(!unlockall.IsBought());
+        _btn_unlockall.SetActive(!Market.Store.Instance.FindTicket("unlockall").IsBought());
 
         // "n0" shows the coin count with thousand separators and no decimals, e.g. 150000 as
         // "150,000" in an English culture.

@@ -81,8 +81,7 @@ public class HUD : MonoBehaviour {
 		RaycastHit aHit;
 		aHit = new RaycastHit();
 		// Raycast reaches 20 units for held touches but only 10 for new ones in OnPointerDown.
-		bool Touched = Physics.Raycast( aRay, out aHit, 20, (int)Layer);
-		if( Touched == true ){
+		if( Physics.Raycast( aRay, out aHit, 20, Layer) ){
 			GameObject hitObject = aHit.transform.gameObject;
            	switch( hitObject.name ){
            	case "btn_accelerate":
@@ -122,8 +121,7 @@ public class HUD : MonoBehaviour {
 		Ray aRay = _guiCamera.ScreenPointToRay( position );
 		RaycastHit aHit;
 		aHit = new RaycastHit();
-		bool Touched = Physics.Raycast( aRay, out aHit, 10, (int)Layer);
-		if( Touched == true){
+		if( Physics.Raycast( aRay, out aHit, 10, Layer)){
 			GameObject hitObject = aHit.transform.gameObject;
            	switch( hitObject.name ){
 			case "btn_horn":

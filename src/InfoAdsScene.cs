@@ -5,16 +5,16 @@ public class InfoAdsScene : MonoBehaviour {
 	[SerializeField]
 	private string nameScene;
 
-	private CGAds mInfo;
+	private CGAds mAds;
 
 	void Start(){
-		mInfo = GameObject.Find ("CGAds").GetComponent<CGAds> ();
-		mInfo.setScene (nameScene);
+		mAds = GameObject.Find ("CGAds").GetComponent<CGAds> ();
+		mAds.setScene (nameScene);
 	}
 
 	void OnDestroy () {
-		// mInfo is set in Start; OnDestroy before Start would throw here.
-		mInfo.destroyBanner();
+		// mAds is set in Start; OnDestroy before Start would throw here.
+		mAds.destroyBanner();
 	}
 
 }

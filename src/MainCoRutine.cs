@@ -47,32 +47,32 @@ public class MainCoRutine : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Each async load is polled until done. Text alpha is a sine of accumulated time, e.g. pp 0
+	/// Each async load is polled until done. Text alpha is a sine of accumulated time, e.g. elapsed 0
 	/// gives sin(0.5), about 0.48.
 	/// </summary>
 	IEnumerator LoadAssets1() {
-		float pp = 0;
+		float elapsed = 0;
 		AsyncOperation async = Resources.LoadAsync("PrefabsObjects");
        while (async.isDone == false)
        {
-           pp += Time.deltaTime;
-           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin(pp * 0.5f + 0.5f));
+           elapsed += Time.deltaTime;
+           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin(elapsed * 0.5f + 0.5f));
            yield return async;
        }
 		loadingTextNumber.text = "10 %";
 		async = Resources.LoadAsync("PrefabsPlayerCars");
        while (async.isDone == false)
        {
-           pp += Time.deltaTime;
-           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin(pp * 0.5f + 0.5f));
+           elapsed += Time.deltaTime;
+           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin(elapsed * 0.5f + 0.5f));
            yield return async;
        }
 		loadingTextNumber.text = "20 %";
 		async = Resources.LoadAsync("PrefabsIAcars");
        while (async.isDone == false)
        {
-           pp += Time.deltaTime;
-           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin(pp * 0.5f + 0.5f));
+           elapsed += Time.deltaTime;
+           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin(elapsed * 0.5f + 0.5f));
            yield return async;
        }
 		// Both texts are set in the same frame, so only "40 %" is shown.
@@ -82,16 +82,16 @@ public class MainCoRutine : MonoBehaviour {
 		async = Resources.LoadAsync("Music/tr1");
 		while (async.isDone == false)
        {
-           pp += Time.deltaTime;
-           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin((pp+1) * 0.5f));
+           elapsed += Time.deltaTime;
+           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin((elapsed+1) * 0.5f));
            yield return async;
        }		
 		loadingTextNumber.text = "50 %";
 		async = Resources.LoadAsync("Music/tr2");
 		while (async.isDone == false)
        {
-           pp += Time.deltaTime;
-           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin((pp+1) * 0.5f));
+           elapsed += Time.deltaTime;
+           loadingTextNumber.color = new Color(1, 1, 1, Mathf.Sin((elapsed+1) * 0.5f));
            yield return async;
        }
 		Resources.UnloadUnusedAssets();

@@ -118,10 +118,10 @@ public class RGBBarNeon : MonoBehaviour {
         {
             if (cam.name == "GUI Camera")
             {
-                Ray mask = cam.ScreenPointToRay(position);
+                Ray ray = cam.ScreenPointToRay(position);
                 RaycastHit hit = new RaycastHit();
 
-                Physics.Raycast(mask, out hit, 10f);
+                Physics.Raycast(ray, out hit, 10f);
                 if (hit.transform)
                 {
                     GameObject obj = hit.transform.gameObject;
@@ -210,10 +210,10 @@ public class RGBBarNeon : MonoBehaviour {
         {
             if(cam.name == "GUI Camera")
             {
-                Ray mask = cam.ScreenPointToRay(position);
+                Ray ray = cam.ScreenPointToRay(position);
                 RaycastHit hit = new RaycastHit();
 
-                Physics.Raycast(mask, out hit, 10f);
+                Physics.Raycast(ray, out hit, 10f);
                 if (hit.transform)
                 {
                     GameObject obj = hit.transform.gameObject;

@@ -57,10 +57,10 @@ public class TopBarAnimation : MonoBehaviour {
         {
             if (cam.name == "GUI Camera")
             {
-                Ray mask = cam.ScreenPointToRay(position);
+                Ray ray = cam.ScreenPointToRay(position);
                 RaycastHit hit = new RaycastHit();
                 
-                Physics.Raycast(mask, out hit, 10f);
+                Physics.Raycast(ray, out hit, 10f);
                 if (hit.transform)
                 {
                     GameObject obj = hit.transform.gameObject;
@@ -237,9 +237,9 @@ public class TopBarAnimation : MonoBehaviour {
     /// </summary>
     private void OnLights(bool val)
     {
-        foreach (GameObject neon in GameObject.FindGameObjectsWithTag("Lights"))
+        foreach (GameObject lightObject in GameObject.FindGameObjectsWithTag("Lights"))
         {
-            neon.GetComponent<Light>().enabled = val;
+            lightObject.GetComponent<Light>().enabled = val;
         }
 
     }
