@@ -20,15 +20,15 @@ namespace Host
             string rest = string.Join(" ", words.Skip(1));
             string name = string.Join(" ", words.Skip(1).Take(words.Length - 2));
             float number;
-            bool last = float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+            bool lastIsNumber = float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
             switch (words[0].ToLowerInvariant())
             {
                 case "tap": if (words.Length > 1) return Tap(rest); break;
-                case "press": if (words.Length > 2 && last && number >= 2) return Press(name, (int)number); break;
-                case "drag": if (words.Length > 2 && last) return Drag(name, number); break;
+                case "press": if (words.Length > 2 && lastIsNumber && number >= 2) return Press(name, (int)number); break;
+                case "drag": if (words.Length > 2 && lastIsNumber) return Drag(name, number); break;
                 case "key": if (rest.ToLowerInvariant() == "escape") { Key(KeyCode.Escape); return true; } break;
-                case "tilt": if (words.Length == 2 && last) { Engine.Acceleration = new Vector3(number, 0, 0); return true; } break;
-                case "wait": if (words.Length == 2 && last && number >= 1) { Wait((int)number); return true; } break;
+                case "tilt": if (words.Length == 2 && lastIsNumber) { Engine.Acceleration = new Vector3(number, 0, 0); return true; } break;
+                case "wait": if (words.Length == 2 && lastIsNumber && number >= 1) { Wait((int)number); return true; } break;
                 case "show": if (words.Length == 1) { Show(); return true; } break;
                 case "prefs": if (words.Length == 1) { Prefs(); return true; } break;
             }
@@ -65,7 +65,7 @@ namespace Host
             return true;
         }
 
-        /// <summary>A touch that begins on the named object and moves sideways in steps of 10 pixels.</summary>
+        /// <summary>A touch that begins on the named object and moves sideways in steps of at most 10 pixels.</summary>
         public static bool Drag(string name, float pixels)
         {
             Vector2 p;

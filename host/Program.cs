@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The start: dotnet run --project host [--loader Main] [--prefs FILE]. Boots 0_PreLoading, then
+    /// The start: dotnet run --project host [--loader Main|MainCoRutine] [--prefs FILE]. Boots 0_PreLoading, then
     /// plays one command per line of standard input until it ends or the game quits.
     /// </summary>
     public static class Program

@@ -158,17 +158,17 @@ namespace Host
 
             // The panels the top bar slides in and out, and the paint and neon sliders.
             GameObject topBar = Obj("TopBar", gui);
-            TopBarAnimation bars = topBar.AddComponent<TopBarAnimation>();
+            TopBarAnimation topBarAnimation = topBar.AddComponent<TopBarAnimation>();
             Button("ConfigShow", gui, -7, 3.3f, 1, 0.8f);
             Button("ConfigShowInfoBar", gui, -5.5f, 3.3f, 1, 0.8f);
             Button("btn_color", gui, -4, 3.3f, 1, 0.8f);
             Button("btn_Neon", gui, -2.5f, 3.3f, 1, 0.8f);
             Button("DragCollider", gui, -1, 3.3f, 1, 0.8f);
             GameObject paint = Obj("RGBBar", gui), neon = Obj("RGBNeon", gui);
-            Set(bars, "animTopBar", topBar.AddComponent<Animator>());
-            Set(bars, "animInfoBar", Obj("InfoBar", gui).AddComponent<Animator>());
-            Set(bars, "animRGBBar", paint.AddComponent<Animator>());
-            Set(bars, "animRGBNeon", neon.AddComponent<Animator>());
+            Set(topBarAnimation, "animTopBar", topBar.AddComponent<Animator>());
+            Set(topBarAnimation, "animInfoBar", Obj("InfoBar", gui).AddComponent<Animator>());
+            Set(topBarAnimation, "animRGBBar", paint.AddComponent<Animator>());
+            Set(topBarAnimation, "animRGBNeon", neon.AddComponent<Animator>());
             Sliders(paint.AddComponent<RGBBar>(), paint, "", 2.5f);
             RGBBarNeon neonBars = neon.AddComponent<RGBBarNeon>();
             Sliders(neonBars, neon, "Neon", -0.3f);

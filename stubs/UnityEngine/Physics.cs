@@ -219,7 +219,7 @@ namespace UnityEngine
             s_Touching = touching;
         }
 
-        /// <summary>A body resting on a static box: moved out along the shortest axis, that speed dropped.</summary>
+        /// <summary>A body overlapping a static box: moved out along the shortest axis, that speed dropped.</summary>
         static void PushOut(Rigidbody body, Vector3 bMin, Vector3 bMax, Vector3 sMin, Vector3 sMax)
         {
             float[] push = { sMax.x - bMin.x, sMin.x - bMax.x, sMax.y - bMin.y, sMin.y - bMax.y, sMax.z - bMin.z, sMin.z - bMax.z };

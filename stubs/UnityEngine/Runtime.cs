@@ -98,8 +98,7 @@ namespace UnityEngine
         {
             if (Engine.PrefsPath != null)
             {
-                string dir = Path.GetDirectoryName(Path.GetFullPath(Engine.PrefsPath));
-                Directory.CreateDirectory(dir);
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(Engine.PrefsPath)));
                 List<string> lines = new List<string>();
                 foreach (KeyValuePair<string, string> kv in Values) lines.Add(kv.Key + "\t" + kv.Value);
                 File.WriteAllLines(Engine.PrefsPath, lines);
